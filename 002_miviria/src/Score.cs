@@ -1,0 +1,8 @@
+namespace miviria
+{
+    public class Score
+    {
+        public int score;
+        public User user;
+    }
+}

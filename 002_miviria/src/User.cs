@@ -1,0 +1,9 @@
+namespace miviria
+{
+    public class User
+    {
+        public string email;
+        public string firstName;
+        public string login;
+    }
+}
