@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Behaviours;
 using Helpers;
-using Controllers;
 
 namespace Behaviours
 {

@@ -66,6 +66,7 @@ namespace Helpers
 
         public FacilitadorHelper()
         {
+            Awake();
         }
 
         /// <summary>

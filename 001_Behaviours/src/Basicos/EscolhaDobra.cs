@@ -1,0 +1,8 @@
+namespace Basicos
+{
+    public enum EscolhaDobra
+    {
+        BIG,
+        SMALL
+    }
+}

@@ -1,0 +1,6 @@
+namespace Basicos
+{
+    public interface IMaquina
+    {
+    }
+}

@@ -1,0 +1,19 @@
+namespace Basicos
+{
+    public enum ValorCarta
+    {
+        DOIS = 2,
+        TRES,
+        QUATRO,
+        CINCO,
+        SEIS,
+        SETE,
+        OITO,
+        NOVE,
+        DEZ,
+        VALETE,
+        DAMA,
+        REI,
+        AS
+    }
+}
