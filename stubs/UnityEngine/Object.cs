@@ -85,7 +85,7 @@ namespace UnityEngine
             var source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             Engine.suspendAwake++;
-            var copy = Clone(source, map);
+            Clone(source, map).name = source.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Value is Component c) c.Remap(map);
             Engine.suspendAwake--;
@@ -170,7 +170,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Adds the components that the type's RequireComponent attributes name first; a required
+        /// Adds the components that the type's RequireComponent attributes name first; a
         /// RectTransform takes the place of the Transform.
         /// </summary>
         public T AddComponent<T>() where T : Component
@@ -181,19 +181,15 @@ namespace UnityEngine
         internal Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                if (components.Exists(r.required.IsInstanceOfType)) continue;
-                if (r.required == typeof(RectTransform))
-                {
-                    var rt = new RectTransform { gameObject = this };
-                    rt.Take(transform);
-                    components[0] = rt;
-                }
-                else AddComponent(r.required);
-            }
+                if (!components.Exists(r.required.IsInstanceOfType)) AddComponent(r.required);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
-            components.Add(c);
+            if (c is RectTransform rt)
+            {
+                rt.Take(transform);
+                components[0] = rt;
+            }
+            else components.Add(c);
             Engine.AwakePending();
             return c;
         }

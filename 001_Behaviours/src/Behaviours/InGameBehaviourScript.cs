@@ -445,6 +445,7 @@ namespace Behaviours
             EscondeMensagemBonus();
             ConfigurarBonusText(bonus888, 0);
             AtivarBotao(stop1, string.Empty);
+            estaContando = false;
             SoundBoxBehaviourScript.Instancia().Parar();
         }
 
@@ -465,6 +466,7 @@ namespace Behaviours
             EscondeMensagemBonus();
             ConfigurarBonusText(bonusFrutas, 0);
             AtivarBotao(stop1, string.Empty);
+            estaContando = false;
             SoundBoxBehaviourScript.Instancia().Parar();
         }
 
