@@ -53,12 +53,12 @@ static class Program
             {
                 Engine.Run(segundos);
             }
-            else if (comando[0] == "click" && comando.Length == 2 && Emenu() && CenaMenu.Atual.Jogos.TryGetValue(comando[1], out var jogo))
+            else if (comando[0] == "click" && comando.Length == 2 && EstaNoMenu() && CenaMenu.Atual.Jogos.TryGetValue(comando[1], out var jogo))
             {
                 Engine.Click(jogo);
                 Engine.Frame();
             }
-            else if (int.TryParse(comando[0], out var botao) && botao >= 1 && botao <= 8 && !Emenu())
+            else if (int.TryParse(comando[0], out var botao) && botao >= 1 && botao <= 8 && !EstaNoMenu())
             {
                 if (!Engine.Click(CenaSlot.Atual.Botoes[botao - 1]))
                     Console.WriteLine("(button " + botao + " does nothing now)");
@@ -74,13 +74,13 @@ static class Program
         Engine.Quit();
     }
 
-    static bool Emenu()
+    static bool EstaNoMenu()
     {
         return CenaMenu.Atual != null && (CenaSlot.Atual == null || CenaSlot.Atual.Maquina == null);
     }
 
     static string Tela()
     {
-        return Emenu() ? CenaMenu.Atual.Tela() : CenaSlot.Atual.Tela();
+        return EstaNoMenu() ? CenaMenu.Atual.Tela() : CenaSlot.Atual.Tela();
     }
 }

@@ -39,7 +39,9 @@ public class CabineTests
         cabine.Clicar(6);
         Assert.All(cabine.Cena.Roletas, roleta => Assert.True(roleta.Ativa));
         Assert.Equal("STOP ALL", cabine.Botao(2));
-        cabine.Esperar(8);
+        // Each lone eight of a losing spin is spun again, one after the other.
+        for (int i = 0; i < 60 && cabine.Maquina.EstadoDaMaquina == EstadoDaMaquina.GIRANDO; i++)
+            cabine.Esperar(1);
         Assert.All(cabine.Cena.Roletas, roleta => Assert.False(roleta.Ativa));
         Assert.Equal(string.Join(" ", cabine.Cena.Roletas.Select(r => r.PecaSelecionada.tipo)),
             string.Join(" ", Enumerable.Range(0, 9).Select(k => cabine.Mostrado()[k % 3].Split(' ')[k / 3])));

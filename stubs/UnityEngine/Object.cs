@@ -41,11 +41,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static void Destroy(Object obj)
         {
             if (!obj) return;
@@ -82,7 +77,7 @@ namespace UnityEngine
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            var source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var source = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<Object, Object>();
             Engine.suspendAwake++;
             Clone(source, map).name = source.name + "(Clone)";
