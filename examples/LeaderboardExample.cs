@@ -3,15 +3,15 @@ using System.Net;
 using miviria;
 using Newtonsoft.Json;
 
-// MiviriaLib against the stand-in (stubs/Leaderboard), reached through http_proxy.
+// MiviriaLib against the stand-in (stubs/Leaderboard), reached through https_proxy.
 internal static class LeaderboardExample
 {
     internal static void Run()
     {
         IWebProxy proxy = WebRequest.DefaultWebProxy;
-        if (proxy == null || proxy.IsBypassed(new Uri("http://www.leaderboard.example/")))
+        if (proxy == null || proxy.IsBypassed(new Uri("https://www.leaderboard.example/")))
         {
-            Console.WriteLine("Start stubs/Leaderboard and set http_proxy=http://127.0.0.1:5080 first.");
+            Console.WriteLine("Start stubs/Leaderboard and set https_proxy=http://127.0.0.1:5080 and SSL_CERT_FILE=/tmp/leaderboard.pem first.");
             return;
         }
         const string token = "example-app";

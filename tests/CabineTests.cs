@@ -49,6 +49,19 @@ public class CabineTests
     }
 
     [Fact]
+    public void OFacilitadorDoJogoContaOSaldoInicialNoPercentualDePagamento()
+    {
+        new Cabine(100, true);
+        SessionInformation.Instancia.Saldo = 900;
+        SessionInformation.Instancia.TotalGanhos = 100;
+        SessionInformation.Instancia.TotalApostas = 100;
+        IFacilitador facilitador = new Helpers.FacilitadorHelper();
+        facilitador.PreprepararRoletas();
+        // 100 won of 100 bet and 900 at the start is 10%: up to 8 diamonds, where 100% gives at most 2.
+        Assert.Contains(Enumerable.Range(0, 50).Select(_ => facilitador.PrepararBonusDiamante()), n => n > 2);
+    }
+
+    [Fact]
     public void StopUmDoisTresEStopAllParamSoAsSuasColunas()
     {
         var cabine = new Cabine(100);
@@ -110,6 +123,7 @@ public class CabineTests
         cabine.Clicar(3);
         Assert.True(cabine.Cena.Cameras["Dobra"].gameObject.activeSelf);
         Assert.Equal(("BIG", "SMALL", "SELECT"), (cabine.Botao(2), cabine.Botao(4), cabine.Botao(5)));
+        Assert.Equal(10, cabine.Cena.Topo.Concat(cabine.Cena.Baixo).Select(c => c.Carta).Distinct().Count());
         cabine.Clicar(2);
         cabine.Esperar(1);
         Assert.Equal(("YOU WIN  40", "DOUBLE"), (cabine.Texto("bolsa"), cabine.Botao(3)));
@@ -120,6 +134,27 @@ public class CabineTests
         cabine.Esperar(5);
         Assert.Equal((0, 84, "PLAY"), (cabine.Maquina.Bolsa, cabine.Moedas, cabine.Botao(1)));
         Assert.True(cabine.Cena.Cameras["Main"].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void CincoDobrasGanhasFechamAFileiraEOFimDelaPagaABolsa()
+    {
+        var cabine = new Cabine(100);
+        cabine.Jogar("SINO SINO SINO", N1, N2);
+        // A deck dealt the same each time, with no value three times on top: a hidden card of the top one's value ties, and BIG wins a tie.
+        Random.InitState(1);
+        for (int i = 0; i < 5; i++)
+        {
+            cabine.Clicar(3);
+            cabine.Facilitador.Carta = (ValorCarta)cabine.Cena.Topo[i].Carta.Valor;
+            cabine.Clicar(2);
+            cabine.Esperar(1);
+        }
+        Assert.Equal(("YOU WIN  640", "CONGRATULATIONS!"), (cabine.Texto("bolsa"), cabine.Texto("mensagemSecundaria")));
+        Assert.Equal((null, "TAKE"), (cabine.Botao(3), cabine.Botao(5)));
+        // Past the last card the row ends: the purse goes to the coins.
+        Behaviours.DobraBehaviourScript.Instancia.Proximo();
+        Assert.Equal((0, 84 + 640), (cabine.Maquina.Bolsa, SessionInformation.Instancia.Saldo));
     }
 
     [Fact]
@@ -174,6 +209,7 @@ public class CabineTests
         const string FRUTAS = "MELANCIA AZEITONA GRAPEFRUITE";
         var cabine = new Cabine(100);
         SessionInformation.Instancia.VezesFrutasRestantes = 2;
+        SessionInformation.Instancia.AcumuladoFrutas = 1000;
         cabine.Jogar("LARANJA LARANJA LARANJA", FRUTAS, FRUTAS);
         Assert.Equal(("1", "DOUBLE"), (cabine.Texto("vezesBonusFrutas"), cabine.Botao(3)));
         cabine.Clicar(5);
@@ -195,6 +231,9 @@ public class CabineTests
     {
         var cabine = new Cabine(100);
         cabine.Facilitador.Diamantes = 3;
+        // A second highlight pool removes itself and leaves the first one in place.
+        new GameObject("destaques 2").AddComponent<Behaviours.SeteDestaquesBehaviourScript>();
+        Engine.Frame();
         cabine.Jogar("JOIA JOIA JOIA", N1, N2);
         cabine.Clicar(5);
         cabine.Esperar(3);

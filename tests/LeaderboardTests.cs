@@ -7,7 +7,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// The leaderboard stand-in (stubs/Leaderboard) hosted in this process on a free loopback port, set as the default proxy.
+// The leaderboard stand-in (stubs/Leaderboard) hosted in this process on a free loopback port, set as the default proxy;
+// its certificate, and no other, is trusted.
 public sealed class LeaderboardServer : IDisposable
 {
     private readonly WebApplication app;
@@ -17,11 +18,14 @@ public sealed class LeaderboardServer : IDisposable
     {
         app = Leaderboard.Server.Create("--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning");
         app.StartAsync().GetAwaiter().GetResult();
-        WebRequest.DefaultWebProxy = new WebProxy(app.Urls.First());
+        WebRequest.DefaultWebProxy = new WebProxy(app.Urls.First().Replace("https:", "http:"));
+        ServicePointManager.ServerCertificateValidationCallback = (_, certificate, _, _) =>
+            certificate.GetCertHashString() == Leaderboard.Server.Certificate.Thumbprint;
     }
 
     public void Dispose()
     {
+        ServicePointManager.ServerCertificateValidationCallback = null;
         WebRequest.DefaultWebProxy = previous;
         app.StopAsync().GetAwaiter().GetResult();
         ((IDisposable)app).Dispose();

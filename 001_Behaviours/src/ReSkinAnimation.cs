@@ -11,6 +11,7 @@ public class ReSkinAnimation : MonoBehaviour {
     void LateUpdate() {
         Sprite[] images = Resources.LoadAll<Sprite>("Games/" + spriteSheetName);
         foreach (SpriteRenderer sr in GetComponentsInChildren<SpriteRenderer>()) {
+            if (!sr.sprite) continue;
             string spriteName = sr.sprite.name;
             Sprite newSprite = System.Array.Find(images, item => item.name == spriteName);
             if (newSprite) {

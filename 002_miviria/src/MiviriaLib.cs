@@ -7,7 +7,7 @@ namespace miviria
 {
     public static class MiviriaLib
     {
-        private static string MIVIRIA_API       = "http://www.leaderboard.example/core/api";
+        private static string MIVIRIA_API       = "https://www.leaderboard.example/core/api";
         private static string CREATE_USER_PATH   = "/public/user/create";
         private static string SEND_SCORE_PATH    = "/public/scores/track";
         private static string GET_USER_SCORE_PATH = "/public/ranking/score";

@@ -662,7 +662,7 @@ public abstract class RaffleManager {
         foreach (var cardNumbers in cards) {
             foreach (var prize in prizes) {
                 var remainder = prize.GetRemainderNumbers(cardNumbers, raffledNumbers);
-                if (remainder.Count == 1) {
+                if (remainder.Count == 1 && !preciousNumbers.Contains(remainder[0])) {
                     preciousNumbers.Add(remainder[0]);
                 }
             }
@@ -837,6 +837,7 @@ public abstract class RaffleManager {
     protected virtual void TryToInsertPrize(List<int> cardNumbers) {
         var prize = currentLevel.SelectPrizeToGain();
         if (prize == null) return;
+        var frozenNumbers = new List<int>(raffledNumbers);
         InsertPrize(cardNumbers, prize);
         // The prize is undone if it pushes the ratio over its level's cap, or if its numbers no
         // longer fit within the opening count StartNumbersAmount. Prizes that share already drawn
@@ -846,9 +847,9 @@ public abstract class RaffleManager {
             ||
             raffledNumbers.Count > StartNumbersAmount
         ) {
-            // The numbers are removed even if an earlier prize on another card also uses them. The
-            // gained counter is decremented to match.
-            RemovePrize(cardNumbers, prize);
+            // Numbers drawn before this prize stay, so an earlier prize on another card that also
+            // uses them is kept. The gained counter is decremented to match.
+            RemovePrize(cardNumbers, prize, frozenNumbers);
         } else {
             Debug.Log("Prize inserted: " + prize.Name);
         }
@@ -862,8 +863,9 @@ public abstract class RaffleManager {
         currentLevel.AddPrizeGained();
     }
 
-    protected void RemovePrize(List<int> cardNumbers, Prize prize) {
+    protected void RemovePrize(List<int> cardNumbers, Prize prize, List<int> frozenNumbers = null) {
         var numbersToRemove = prize.GetNumbers(cardNumbers);
+        if (frozenNumbers != null) numbersToRemove.RemoveAll(n => frozenNumbers.Contains(n));
         foreach (var number in numbersToRemove) {
             RemoveNumber(number);
         }

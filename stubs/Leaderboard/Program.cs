@@ -1,10 +1,20 @@
 // Stand-in for the leaderboard web service MiviriaLib calls (002_miviria/src/MiviriaLib.cs), on loopback.
 // Run: dotnet run --project stubs/Leaderboard [-- --urls http://127.0.0.1:5080], then point MiviriaLib at it
-// with http_proxy=http://127.0.0.1:5080: requests arrive in absolute form and are routed by their path.
+// with https_proxy=http://127.0.0.1:5080 and trust its certificate with SSL_CERT_FILE=/tmp/leaderboard.pem: each
+// connection opens a tunnel with CONNECT, then speaks TLS as the service's host under a self-signed certificate
+// made at start (written to leaderboard.pem in the temp folder); requests are routed by their path.
 // Users and scores live in memory. A new email gets the login "user<n>" (n counts users from 1).
+using System.IO.Pipelines;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Text.Json;
 
-Leaderboard.Server.Create(args).Run();
+var leaderboard = Leaderboard.Server.Create(args);
+var pem = Path.Combine(Path.GetTempPath(), "leaderboard.pem");
+File.WriteAllText(pem, Leaderboard.Server.Certificate.ExportCertificatePem());
+Console.WriteLine("certificate: " + pem);
+leaderboard.Run();
 
 namespace Leaderboard
 {
@@ -14,6 +24,8 @@ namespace Leaderboard
 
     public static class Server
     {
+        public static readonly X509Certificate2 Certificate = SelfSigned("www.leaderboard.example");
+
         public static WebApplication Create(params string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
@@ -21,6 +33,14 @@ namespace Leaderboard
             {
                 builder.WebHost.UseUrls("http://127.0.0.1:5080");
             }
+            builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureEndpointDefaults(listen =>
+            {
+                listen.Use(next => async connection =>
+                {
+                    if (await Tunnel(connection.Transport)) await next(connection);
+                });
+                listen.UseHttps(Certificate);
+            }));
             var app = builder.Build();
             var users = new Dictionary<string, User>();              // by email
             var best = new Dictionary<(string App, string Login), int>();
@@ -80,6 +100,38 @@ namespace Leaderboard
             }
 
             return app;
+        }
+
+        // Takes the proxy request that opens a tunnel ("CONNECT host:443 HTTP/1.1" and its headers) and answers 200;
+        // false, closing the connection, for anything else.
+        private static async Task<bool> Tunnel(IDuplexPipe transport)
+        {
+            while (true)
+            {
+                var read = await transport.Input.ReadAsync();
+                var end = Encoding.ASCII.GetString(read.Buffer).IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                if (end >= 0)
+                {
+                    bool connect = Encoding.ASCII.GetString(read.Buffer.Slice(0, end)).StartsWith("CONNECT ", StringComparison.Ordinal);
+                    transport.Input.AdvanceTo(read.Buffer.GetPosition(end + 4));
+                    if (!connect) return false;
+                    await transport.Output.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+                    return true;
+                }
+                transport.Input.AdvanceTo(read.Buffer.Start, read.Buffer.End);
+                if (read.IsCompleted) return false;
+            }
+        }
+
+        private static X509Certificate2 SelfSigned(string host)
+        {
+            using var key = RSA.Create(2048);
+            var request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var names = new SubjectAlternativeNameBuilder();
+            names.AddDnsName(host);
+            request.CertificateExtensions.Add(names.Build());
+            using var made = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+            return X509CertificateLoader.LoadPkcs12(made.Export(X509ContentType.Pfx), null);
         }
 
         // Reads the JSON body whatever its content type says ("application/json;" included); null when it isn't JSON.

@@ -713,11 +713,13 @@ namespace Basicos
         private void OnDestroy()
         {
             RoletasHandlerScript.QuandoTodasPararem -= QuandoTodasRoletasPararemHandler;
+            BonusDiamanteHelper.QuandoTerminarOBonus -= QuandoTerminarOBonus;
             MaquinaHelper.QuandoEncontrarCombinacaoALLFRUIT -= QuandoEncontrarCombinacaoALLFRUITHandler;
             MaquinaHelper.QuandoEncontrarCombinacaoOito -= QuandoEncontrarCombinacaoOitoHandler;
             MaquinaHelper.QuandoEncontrarCombinacaoBar -= QuandoEncontrarCombinacaoBarHandler;
             DobraBehaviourScript.Instancia.QuandoAcertar -= QuandoAcertarDobraHandler;
             DobraBehaviourScript.Instancia.QuandoErrar -= QuandoErrarDobraHandler;
+            DobraBehaviourScript.Instancia.QuandoAcabar -= QuandoAcabarDobraHandler;
             SessionInformation.Save(SessionInformation.Instancia);
         }
 

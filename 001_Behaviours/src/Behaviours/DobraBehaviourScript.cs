@@ -139,6 +139,7 @@ namespace Behaviours
                 {
                     QuandoAcabar();
                 }
+                return;
             }
 
             top[_cursor].Selecionar();
@@ -322,16 +323,17 @@ namespace Behaviours
         }
 
         /// <summary>
-        /// Removing the top card shifts later cards down by one. The bot card is read at i + 5
-        /// after that shift. For the last index i, the list needs at least 2i + 7 cards.
+        /// Each top card is taken off the front of the list, so no bot card is dealt again on top.
+        /// The bot card is read at i + 5 after that shift. For the last index i, the list needs at
+        /// least 2i + 7 cards.
         /// </summary>
         void Preencher()
         {
             int indexDaMetadeDoBaralho = 5;
             for (int i = 0; i < top.Length; i++)
             {
-                top[i].Carta = _baralhoInicial[i];
-                _baralhoInicial.Remove(_baralhoInicial[i]);
+                top[i].Carta = _baralhoInicial[0];
+                _baralhoInicial.RemoveAt(0);
                 bot[i].Carta = _baralhoInicial[i + indexDaMetadeDoBaralho];
             }
         }

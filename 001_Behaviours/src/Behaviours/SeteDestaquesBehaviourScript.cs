@@ -56,7 +56,10 @@ namespace Behaviours
             Basicos.MaquinaController.QuandoEcontrar7 -= QuandoEcontrar7Handler;
             Basicos.MaquinaController.QuandoLigar -= QuandoLigarHandler;
             Basicos.SessionInformation.Save(Basicos.SessionInformation.Instancia);
-            instacia = null;
+            if (instacia == this)
+            {
+                instacia = null;
+            }
         }
 
         /// <summary>

@@ -557,8 +557,7 @@ namespace Helpers
             jogadas = 0;
             int qtd = 5;
 
-            // The bands are checked in order. From 90 to just under 95, no band matches and qtd
-            // stays at the default 5.
+            // The bands are checked in order.
             if (percentual < 50)
             {
                 qtd = 9;
@@ -583,13 +582,13 @@ namespace Helpers
             {
                 qtd = 4;
             }
-            else if (percentual >= 95)
+            else if (percentual >= 90)
             {
                 qtd = 3;
             }
 
             // The upper bound is exclusive, so the result is 1..qtd-1. For example, a payout of
-            // 40% gives qtd 9 and a result of 1..8. At 95% or more it gives 1..2.
+            // 40% gives qtd 9 and a result of 1..8. At 90% or more it gives 1..2.
             int numerosDiamantes = rand.Next(1, qtd);
 
             UnityEngine.Debug.Log("numerosDiamantes: " + numerosDiamantes);
