@@ -109,12 +109,12 @@ namespace Leaderboard
             while (true)
             {
                 var read = await transport.Input.ReadAsync();
-                var end = Encoding.ASCII.GetString(read.Buffer).IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                var text = Encoding.ASCII.GetString(read.Buffer);
+                var end = text.IndexOf("\r\n\r\n", StringComparison.Ordinal);
                 if (end >= 0)
                 {
-                    bool connect = Encoding.ASCII.GetString(read.Buffer.Slice(0, end)).StartsWith("CONNECT ", StringComparison.Ordinal);
                     transport.Input.AdvanceTo(read.Buffer.GetPosition(end + 4));
-                    if (!connect) return false;
+                    if (!text.StartsWith("CONNECT ", StringComparison.Ordinal)) return false;
                     await transport.Output.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
                     return true;
                 }
