@@ -1,4 +1,4 @@
-// Stand-in for the leaderboard web service MiviriaLib calls (002_miviria/src/MiviriaLib.cs), on loopback.
+// Stand-in for the leaderboard web service MiviriaLib calls (src/miviria/MiviriaLib.cs), on loopback.
 // Run: dotnet run --project stubs/Leaderboard [-- --urls http://127.0.0.1:5080], then point MiviriaLib at it
 // with https_proxy=http://127.0.0.1:5080 and trust its certificate with SSL_CERT_FILE=/tmp/leaderboard.pem: each
 // connection opens a tunnel with CONNECT, then speaks TLS as the service's host under a self-signed certificate
