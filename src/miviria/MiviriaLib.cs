@@ -20,14 +20,12 @@ namespace miviria
         
         public static string CreateUser(string pEmail, string pFirstName)
         {
-            object obj = new User { email=pEmail, firstName=pFirstName };
-            return Query(POST_METHOD, string.Empty, string.Empty, CREATE_USER_PATH, obj);
+            return Query(POST_METHOD, string.Empty, string.Empty, CREATE_USER_PATH, new User { email=pEmail, firstName=pFirstName });
         }
 
         public static string SendScore (string xAppToken, int pScore, string pLogin)
         {
-            object obj = new Score { score=pScore, user= new User { login=pLogin } };
-            return Query(POST_METHOD, xAppToken, string.Empty, SEND_SCORE_PATH, obj);
+            return Query(POST_METHOD, xAppToken, string.Empty, SEND_SCORE_PATH, new Score { score=pScore, user= new User { login=pLogin } });
         }
 
         public static string GetUserScore (string xAppToken, String xUserLogin)
@@ -47,7 +45,7 @@ namespace miviria
 
 
 
-        private static string Query(string method, string header, string header2, string uri, object obj){
+        private static string Query(string method, string xAppToken, string xUserLogin, string uri, object obj){
             HttpWebRequest webRequest = (HttpWebRequest) WebRequest.Create(MIVIRIA_API + uri);
 
             webRequest.ContentType = "application/json;";
@@ -55,12 +53,12 @@ namespace miviria
             webRequest.Timeout = 10000;
             webRequest.KeepAlive = false;
             
-            if (!string.IsNullOrEmpty(header)) {
-                webRequest.Headers.Add("x-app-token", header);
+            if (!string.IsNullOrEmpty(xAppToken)) {
+                webRequest.Headers.Add("x-app-token", xAppToken);
             }
             
-            if (!string.IsNullOrEmpty(header2)) {
-                webRequest.Headers.Add("x-user-login", header2);
+            if (!string.IsNullOrEmpty(xUserLogin)) {
+                webRequest.Headers.Add("x-user-login", xUserLogin);
             }
 
             if (method == POST_METHOD) {
@@ -73,7 +71,7 @@ namespace miviria
             }
 
             string jsonResponse  = string.Empty;
-            HttpWebResponse webResponse = (HttpWebResponse) webRequest.GetResponse();
+            WebResponse webResponse = webRequest.GetResponse();
 
             using (StreamReader sr = new StreamReader(webResponse.GetResponseStream())) {
                 jsonResponse  = sr.ReadToEnd();
