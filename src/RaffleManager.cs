@@ -647,11 +647,11 @@ public abstract class RaffleManager {
 
     private int GetNeutralNumber() {
         var copyAvailableNumbers = new List<int>(availableNumbers);
-        var precioisNumbers = GetPreciousNumbers();
+        var preciousNumbers = GetPreciousNumbers();
         // Numbers that would complete a prize are avoided only while other numbers remain. If
         // every available number is precious, any of them may be chosen.
-        if (precioisNumbers.Count < copyAvailableNumbers.Count) {
-            copyAvailableNumbers.RemoveAll(n => precioisNumbers.Contains(n));
+        if (preciousNumbers.Count < copyAvailableNumbers.Count) {
+            copyAvailableNumbers.RemoveAll(n => preciousNumbers.Contains(n));
         }
         var neutralNumber = GetRandom(copyAvailableNumbers);
         return neutralNumber;

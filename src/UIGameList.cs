@@ -22,8 +22,8 @@ public class UIGameList : MonoBehaviour {
     }
 
     void InsertPadlock(Game game) {
-        var uiPadlcok = InstantiatePadlock(game);
-        var levelText = uiPadlcok.transform.Find("LevelText").GetComponent<Text>();
+        var uiPadlock = InstantiatePadlock(game);
+        var levelText = uiPadlock.transform.Find("LevelText").GetComponent<Text>();
         // For example, unlock level 5 shows "L5".
         levelText.text = "L" + ScoreManager.Instance.GetLevelToUnlockGame(game.name).ToString();
     }

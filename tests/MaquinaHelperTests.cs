@@ -24,7 +24,7 @@ public class MaquinaHelperTests : IDisposable
     {
         MaquinaHelper.QuandoEncontrarCombinacaoBar += bar = tipo => eventos.Add("BAR " + tipo);
         MaquinaHelper.QuandoEncontrarCombinacaoOito += oito = () => eventos.Add("888");
-        MaquinaHelper.QuandoEncontrarCombinacaoDiamente += diamante = () => eventos.Add("JOIA");
+        MaquinaHelper.QuandoEncontrarCombinacaoDiamante += diamante = () => eventos.Add("JOIA");
         MaquinaHelper.QuandoEncontrarCombinacaoALLFRUIT += frutas = () => eventos.Add("ALLFRUIT");
     }
 
@@ -32,7 +32,7 @@ public class MaquinaHelperTests : IDisposable
     {
         MaquinaHelper.QuandoEncontrarCombinacaoBar -= bar;
         MaquinaHelper.QuandoEncontrarCombinacaoOito -= oito;
-        MaquinaHelper.QuandoEncontrarCombinacaoDiamente -= diamante;
+        MaquinaHelper.QuandoEncontrarCombinacaoDiamante -= diamante;
         MaquinaHelper.QuandoEncontrarCombinacaoALLFRUIT -= frutas;
     }
 

@@ -46,7 +46,7 @@ namespace Basicos
         private bool _podeGirar = true;
         private EstadoDaMaquina _estadoDaMaquina = EstadoDaMaquina.PRONTO;
         private MaquinaHelper maquinaHelper;
-        private RoletasHandlerScript roletasHander;
+        private RoletasHandlerScript roletasHandler;
         private RoletaController roletaRegirando;
         private static MaquinaController instancia;
         private List<Combinacao> combinacoesEncontradas = new List<Combinacao>();
@@ -61,7 +61,7 @@ namespace Basicos
         public static event Action<int> QuandoPegarMoedas;
         public static event Action QuandoResetarApostas;
         public static event Action<int> QuandoAlterarAsMoedas;
-        public static event Action<RoletaController> QuandoEcontrar7;
+        public static event Action<RoletaController> QuandoEncontrar7;
         public static event Action QuandoLigar;
         internal static event Action QuandoJogadasGratisAcabarem;
         public static event Action<int> QuandoForJogadaGratis;
@@ -769,7 +769,7 @@ namespace Basicos
                         Debug.Log("### combinacao completo ####");
                         foreach (RoletaController roleta in ListaDeRoletas)
                         {
-                            QuandoEcontrar7(roleta);
+                            QuandoEncontrar7(roleta);
                         }
                     }
                     else
@@ -808,9 +808,9 @@ namespace Basicos
 
                     marcacaoDoSete = true;
 
-                    if (QuandoEcontrar7 != null) {
+                    if (QuandoEncontrar7 != null) {
                         foreach (var roleta in roletasCom7s) {
-                            QuandoEcontrar7(roleta);
+                            QuandoEncontrar7(roleta);
                         }
                     }
 

@@ -9,7 +9,7 @@ namespace Basicos
 		public abstract class RoletaController: GameBehaviourScript, IRoleta
 		{
 				protected Peca pecaSelecionada;
-				private Coroutine _giroCorroutine;
+				private Coroutine _giroCoroutine;
 
 				protected RoletaAnimacaoBehaviourScript _roletaAnimator;
 
@@ -54,7 +54,7 @@ namespace Basicos
 						CapturarComponentes();
 						// Subscribes to a static event, so the matching unsubscribe in OnDestroy
 						// is needed or destroyed reels would still be called.
-						MaquinaController.QuandoEcontrar7 += QuandoEcontrar7Handler;
+						MaquinaController.QuandoEncontrar7 += QuandoEncontrar7Handler;
 				}
 
 				private void OnDestroy()
@@ -66,7 +66,7 @@ namespace Basicos
 								QuandoParar(this);
 						}
 
-						MaquinaController.QuandoEcontrar7 -= QuandoEcontrar7Handler;
+						MaquinaController.QuandoEncontrar7 -= QuandoEncontrar7Handler;
 				}
 
 				protected void CapturarComponentes()
@@ -78,7 +78,7 @@ namespace Basicos
 				{
 						// Stops any running spin first, so calling Girar twice never leaves two
 						// Ligar coroutines running.
-						PararCorroutine();
+						PararCoroutine();
 						Ativa = true;
 						Misturar();
 
@@ -87,9 +87,9 @@ namespace Basicos
 								QuandoGirar(this);
 						}
 
-						// The handle is kept so PararCorroutine can stop exactly this coroutine
+						// The handle is kept so PararCoroutine can stop exactly this coroutine
 						// later.
-						_giroCorroutine = StartCoroutine(Ligar());
+						_giroCoroutine = StartCoroutine(Ligar());
 				}
 
 				public void Parar()
@@ -99,7 +99,7 @@ namespace Basicos
 
 				public void Parar(float velocidade)
 				{
-						PararCorroutine();
+						PararCoroutine();
 						Ativa = false;
 						_roletaAnimator.Parar(velocidade);
 						Desligar();
@@ -114,15 +114,15 @@ namespace Basicos
 						EstaPreparada = false;
 				}
 
-				private void PararCorroutine()
+				private void PararCoroutine()
 				{
-						if (_giroCorroutine != null)
+						if (_giroCoroutine != null)
 						{
-								StopCoroutine(_giroCorroutine);
+								StopCoroutine(_giroCoroutine);
 						}
 				}
 
-				private static void QuandoEcontrar7Handler(RoletaController roleta)
+				private static void QuandoEncontrar7Handler(RoletaController roleta)
 				{
 						// Throws if this reel has no selected piece yet.
 						if (roleta.PecaSelecionada.tipo == Tipo.TRIPLO_SETE)

@@ -102,7 +102,7 @@ namespace Behaviours
         public void OnDestroy()
         {
             MaquinaController.QuandoJogadaTerminar -= QuandoJogadaTerminarHandler;
-            MaquinaHelper.QuandoEncontrarCombinacaoDiamente -= QuandoEncontrarConjuntoDiamanteHandler;
+            MaquinaHelper.QuandoEncontrarCombinacaoDiamante -= QuandoEncontrarConjuntoDiamanteHandler;
             MaquinaController.QuandoMudarOEstadoDaMaquina -= QuandoMudarOEstadoDaMaquinaHandler;
             MaquinaHelper.QuandoEncontrarCombinacaoBar -= QuandoEncontrarCombinacaoBarHandler;
         }
@@ -113,7 +113,7 @@ namespace Behaviours
             // cause is not missed.
             MaquinaController.QuandoJogadaTerminar += QuandoJogadaTerminarHandler;
             MaquinaController.QuandoMudarOEstadoDaMaquina += QuandoMudarOEstadoDaMaquinaHandler;
-            MaquinaHelper.QuandoEncontrarCombinacaoDiamente += QuandoEncontrarConjuntoDiamanteHandler;
+            MaquinaHelper.QuandoEncontrarCombinacaoDiamante += QuandoEncontrarConjuntoDiamanteHandler;
             MaquinaHelper.QuandoEncontrarCombinacaoBar += QuandoEncontrarCombinacaoBarHandler;
 
             MaquinaController.Instancia().Inicializar();

@@ -21,10 +21,10 @@ namespace Behaviours
 
         void Awake()
         {
-            PreparaInstacia();
+            PreparaInstancia();
         }
 
-        void PreparaInstacia()
+        void PreparaInstancia()
         {
             if (_instance == null)
             {

@@ -6,7 +6,7 @@ namespace Behaviours
 	public class SeteDestaquesBehaviourScript : MonoBehaviour
     {
 
-        private static SeteDestaquesBehaviourScript instacia;
+        private static SeteDestaquesBehaviourScript instancia;
         [Header("Prefabs")]
         [SerializeField] private Image prefabDestaque;
 
@@ -14,14 +14,14 @@ namespace Behaviours
 
         public static SeteDestaquesBehaviourScript Instancia()
         {
-            return instacia;
+            return instancia;
         }
 
         void Awake()
         {
-            if (instacia == null)
+            if (instancia == null)
             {
-                instacia = this;
+                instancia = this;
             }
             else
             {
@@ -34,7 +34,7 @@ namespace Behaviours
           
             // Pool is filled before subscribing, so handlers never reach empty slots.
             CarregaPool();
-            Basicos.MaquinaController.QuandoEcontrar7 += QuandoEcontrar7Handler;
+            Basicos.MaquinaController.QuandoEncontrar7 += QuandoEncontrar7Handler;
 			Basicos.MaquinaController.QuandoLigar += QuandoLigarHandler;
         }
 
@@ -43,7 +43,7 @@ namespace Behaviours
 			Esconder();
 		}
 
-		private void QuandoEcontrar7Handler(Basicos.RoletaController roleta)
+		private void QuandoEncontrar7Handler(Basicos.RoletaController roleta)
         {
             Exibir(roleta.transform.position);
         }
@@ -53,12 +53,12 @@ namespace Behaviours
         /// </summary>
         void OnDestroy()
         {
-            Basicos.MaquinaController.QuandoEcontrar7 -= QuandoEcontrar7Handler;
+            Basicos.MaquinaController.QuandoEncontrar7 -= QuandoEncontrar7Handler;
             Basicos.MaquinaController.QuandoLigar -= QuandoLigarHandler;
             Basicos.SessionInformation.Save(Basicos.SessionInformation.Instancia);
-            if (instacia == this)
+            if (instancia == this)
             {
-                instacia = null;
+                instancia = null;
             }
         }
 

@@ -13,7 +13,7 @@ namespace Helpers
     {
         public static event Action<Tipo> QuandoEncontrarCombinacaoBar;
         public static event Action QuandoEncontrarCombinacaoOito;
-        public static event Action QuandoEncontrarCombinacaoDiamente;
+        public static event Action QuandoEncontrarCombinacaoDiamante;
         public static event Action QuandoEncontrarCombinacaoALLFRUIT;
 
         private const int PONTOS_BARRAS_MISTAS = 10;
@@ -70,7 +70,7 @@ namespace Helpers
                     }
                     else if (a.tipo == Tipo.JOIA)
                     {
-                        Disparar(previsualizar, QuandoEncontrarCombinacaoDiamente);
+                        Disparar(previsualizar, QuandoEncontrarCombinacaoDiamante);
                     }
                 }
                 else if (a.familia == Familia.BARRA && b.familia == Familia.BARRA && c.familia == Familia.BARRA)
