@@ -93,10 +93,8 @@ namespace Helpers
             UnityEngine.Debug.Log("TOTAL DE APOSTAS: " + SessionInformation.Instancia.TotalApostas);
             UnityEngine.Debug.Log("PERCENTUAL DE PAGAMENTO: " + percentual + " %");
 
-            int valor = 0;
-
             // Next's upper bound is exclusive, so this yields 1..19.
-            valor = rand.Next(1, 20);
+            int valor = rand.Next(1, 20);
 
             // Values 16-19 give a 4 in 19 chance, but never on two consecutive spins, because a
             // set flag forces it back to false.
@@ -536,16 +534,16 @@ namespace Helpers
             UnityEngine.Debug.Log(tabela[3] + " | " + tabela[4] + " | " + tabela[5]);
             UnityEngine.Debug.Log(tabela[6] + " | " + tabela[7] + " | " + tabela[8]);
 
-            // The first index is the column: aux[c, r] = tabela[r * 3 + c]. For example, aux[1, 2]
-            // is tabela[7], the bottom row's middle cell.
-            Tipo[,] aux = new Tipo[3, 3] { { tabela[0], tabela[3], tabela[6] }, { tabela[1], tabela[4], tabela[7] }, { tabela[2], tabela[5], tabela[8] } };
+            // The first index is the column: tipos[c, r] = tabela[r * 3 + c]. For example,
+            // tipos[1, 2] is tabela[7], the bottom row's middle cell.
+            Tipo[,] tipos = new Tipo[3, 3] { { tabela[0], tabela[3], tabela[6] }, { tabela[1], tabela[4], tabela[7] }, { tabela[2], tabela[5], tabela[8] } };
 
             // The previewed prize is only logged. It does not change the returned grid.
-            int premio = MaquinaController.Instancia().PrevisualizarPremio(aux);
+            int premio = MaquinaController.Instancia().PrevisualizarPremio(tipos);
 
             UnityEngine.Debug.Log("Preview premio " + premio + " ##### ");
 
-            return aux;
+            return tipos;
         }
 
         /// <summary>
@@ -566,7 +564,7 @@ namespace Helpers
             {
                 qtd = 8;
             }
-            else if (percentual < 75)
+            else if (percentual < MIN_PAYOUT)
             {
                 qtd = 7;
             }
@@ -578,11 +576,11 @@ namespace Helpers
             {
                 qtd = 5;
             }
-            else if (percentual < 90)
+            else if (percentual < MAX_PAYOUT)
             {
                 qtd = 4;
             }
-            else if (percentual >= 90)
+            else if (percentual >= MAX_PAYOUT)
             {
                 qtd = 3;
             }
@@ -602,36 +600,34 @@ namespace Helpers
         /// </summary>
         public Tipo PrepararRoleta()
         {
-            Tipo aux;
+            Tipo tipo;
 
-            int numero = 0;
-
-            numero = rand.Next(0, 101);
+            int numero = rand.Next(0, 101);
 
             if (numero <= 5)
             {
-                aux = nivel4[rand.Next(0, nivel4.Length)];
+                tipo = nivel4[rand.Next(0, nivel4.Length)];
             }
             else if (numero <= 20)
             {
-                aux = nivel3[rand.Next(0, nivel3.Length)];
+                tipo = nivel3[rand.Next(0, nivel3.Length)];
             }
             else if (numero <= 50)
             {
-                aux = nivel2[rand.Next(0, nivel2.Length)];
+                tipo = nivel2[rand.Next(0, nivel2.Length)];
             }
             else
             {
-                aux = nivel1[rand.Next(0, nivel1.Length)];
+                tipo = nivel1[rand.Next(0, nivel1.Length)];
             }
 
             // OITO from nivel4 is swapped for a common symbol, so this method never produces it.
-            if (aux == Tipo.OITO)
+            if (tipo == Tipo.OITO)
             {
-                aux = nivel1[rand.Next(0, nivel1.Length)];
+                tipo = nivel1[rand.Next(0, nivel1.Length)];
             }
 
-            return aux;
+            return tipo;
         }
 
         /// <summary>
