@@ -87,7 +87,7 @@ namespace Behaviours
         /// </summary>
         [HideInInspector]
         [SerializeField]
-        Text[] apostas = new Text[8];
+        Text[] apostas = new Text[PosicoesApostaEnumerator.Count()];
 
         /// <summary>
         /// True while a coin count runs; MaquinaPronta does nothing while it is set, and
@@ -383,8 +383,7 @@ namespace Behaviours
             // An empty text keeps the button's current label and only makes it clickable again.
             if (text != string.Empty)
             {
-                var txt = button.GetComponentInChildren<Text>();
-                txt.text = text;
+                button.GetComponentInChildren<Text>().text = text;
             }
             button.interactable = true;
         }

@@ -12,7 +12,7 @@ namespace Behaviours
         static LinhasBehaviourScript _instance = null;
         [SerializeField]
         [HideInInspector]
-        GameObject[] linhas = new GameObject[8];
+        GameObject[] linhas = new GameObject[PosicoesApostaEnumerator.Count()];
 
         public static LinhasBehaviourScript Instancia()
         {

@@ -34,7 +34,7 @@ namespace Behaviours
             if (ApostaTotal < 400)
             {
                 SoundBoxBehaviourScript.Instancia().TocarAposta();
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < PosicoesApostaEnumerator.Count(); i++)
                 {
                     base.Apostar();
                 }
