@@ -588,8 +588,7 @@ public abstract class RaffleManager {
             }
         }
         // Reached when no candidate stays under its cap, or when nothing is one number short.
-        raffled = InsertNeutralNumber();
-        return raffled;
+        return InsertNeutralNumber();
     }
 
     private Level GetLevelOfPrize(Prize prize) {
@@ -653,8 +652,7 @@ public abstract class RaffleManager {
         if (preciousNumbers.Count < copyAvailableNumbers.Count) {
             copyAvailableNumbers.RemoveAll(n => preciousNumbers.Contains(n));
         }
-        var neutralNumber = GetRandom(copyAvailableNumbers);
-        return neutralNumber;
+        return GetRandom(copyAvailableNumbers);
     }
 
     private List<int> GetPreciousNumbers() {
@@ -1111,7 +1109,7 @@ public abstract class RaffleManager {
         }
 
         public virtual void RemovePrizeGained() {
-            // This is paired with RemovePrizeGained so an undone prize does not count toward
+            // This is paired with AddPrizeGained so an undone prize does not count toward
             // PrizeLimitSingleGame.
             prizesGained--;
         }

@@ -200,16 +200,14 @@ namespace Basicos
                 // so both must change together.
                 if (combinacoesEncontradas[0].Posicao == Posicoes.COMPLETO)
                 {
-                    int pontosDaCombinacao = combinacoesEncontradas[0].Pontos* UltimaAposta;
-                    pontuacao += pontosDaCombinacao;
+                    pontuacao += combinacoesEncontradas[0].Pontos* UltimaAposta;
                 }
                 else
                 {
                     foreach (Combinacao comb in combinacoesEncontradas)
                     {
                         
-                        int pontosDaCombinacao = comb.Pontos * _apostas[(int)comb.Posicao];
-                        pontuacao += pontosDaCombinacao;
+                        pontuacao += comb.Pontos * _apostas[(int)comb.Posicao];
                     }
                 }
             }
@@ -233,14 +231,11 @@ namespace Basicos
 
                 
 
-                int bonus7 =MaquinaHelper.Bonus7(quantidadeDe7, quantidadeDeTriplo7, _apostaTotalAnterior);
-                pontuacao += bonus7;
+                pontuacao += MaquinaHelper.Bonus7(quantidadeDe7, quantidadeDeTriplo7, _apostaTotalAnterior);
             }
             // _ultimaJogadaFoiGratis belongs to the last spin, so the preview doubles only if that
             // spin was free.
-            int ganhos =  _ultimaJogadaFoiGratis ? pontuacao * 2 : pontuacao;
-
-            return ganhos;
+            return _ultimaJogadaFoiGratis ? pontuacao * 2 : pontuacao;
         }
         /// <summary>
         /// Liga a maquina
@@ -764,8 +759,7 @@ namespace Basicos
                     // instead of per line, and no other combination in the list is added.
                     if (combinacoesEncontradas[0].Posicao == Posicoes.COMPLETO)
                     {
-                        int pontosDaCombinacao = combinacoesEncontradas[0].Pontos * Instancia().UltimaAposta;
-                        pontuacao += pontosDaCombinacao;
+                        pontuacao += combinacoesEncontradas[0].Pontos * Instancia().UltimaAposta;
                         Debug.Log("### combinacao completo ####");
                         foreach (RoletaController roleta in ListaDeRoletas)
                         {
@@ -779,8 +773,7 @@ namespace Basicos
                         {
                             // A line combination pays its points times the coins placed on that
                             // line, so 4 points on a line holding 3 coins adds 12.
-                            int pontosDaCombinacao = comb.Pontos * _apostas[(int)comb.Posicao];
-                            pontuacao += pontosDaCombinacao;
+                            pontuacao += comb.Pontos * _apostas[(int)comb.Posicao];
                             linhasBehaviour.Mostrar(comb.Posicao);
                         }
                     }
@@ -868,7 +861,7 @@ namespace Basicos
             yield return new WaitForSeconds(0.2f);
             if (QuandoJogadaTerminar != null)
             {
-                QuandoJogadaTerminar(Bolsa > 0 ? true : false);
+                QuandoJogadaTerminar(Bolsa > 0);
                 // A losing round clears the bets here only when something listens to
                 // QuandoJogadaTerminar.
                 if (Bolsa <= 0)

@@ -306,7 +306,7 @@ namespace Behaviours
         public void Selecionar()
         {
             // Wraps to 0 past the last card. Starting from -1 gives 0.
-            _cursorSelecao = _cursorSelecao + 1 >= bot.Length ? 0 : _cursorSelecao += 1;
+            _cursorSelecao = _cursorSelecao + 1 >= bot.Length ? 0 : _cursorSelecao + 1;
 
             for (int i = 0; i < bot.Length; i++)
             {
